@@ -125,6 +125,9 @@ public class EnemyController : MonoBehaviour
 
 	private void Update() 
 	{
+		if (isSinking)
+			transform.position -= Vector3.up * sinkSpeed * Time.deltaTime;
+
 		if (isDead)
 			return;
 

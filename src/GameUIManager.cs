@@ -347,6 +347,7 @@ public class GameUIManager : MonoBehaviour {
     }
 
     public void Reload() {
+        gunScript = GunScript.instance;
         if(!gunScript.IsReloading)
             gunScript.ReloadGun();
     }
@@ -374,7 +375,7 @@ public class GameUIManager : MonoBehaviour {
     }
 
     public void OnShootDown() {
-        if(gunScript == null) {
+        if(gunScript != GunScript.instance) {
             gunScript = GunScript.instance;
         }
 
@@ -386,7 +387,7 @@ public class GameUIManager : MonoBehaviour {
     }
     
     public void OnShootUp() {
-        if(gunScript == null) {
+        if(gunScript != GunScript.instance) {
             gunScript = GunScript.instance;
         }
 

@@ -112,6 +112,7 @@ public class GunScript : MonoBehaviour {
     /// coroutines.
     /// </summary>
     private void OnEnable() {
+        instance = this;
         isReloading = false;
     }
 

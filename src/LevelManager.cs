@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 
 public enum LevelStatus {
-    Start,Spawned,Clear,Complete,Failed
+    Start,Spawned,Clear,Complete,Failed,WaveClear
 }
 
 public class LevelManager : MonoBehaviour {

@@ -19,6 +19,7 @@ public class WeaponSwitcher : MonoBehaviour {
     void Start()
     {
         animator = GetComponent<Animator>();
+        selectedWeapon = DataManager.instance.SelectedWeapon;
         SelectWeapon();
     }
 
@@ -63,6 +64,7 @@ public class WeaponSwitcher : MonoBehaviour {
 
     void SelectWeapon()
     {
+        StartCoroutine(SwitchWeapon());
     }
 
     /// <summary>

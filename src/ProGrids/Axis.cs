@@ -1,0 +1,13 @@
+namespace ProGrids
+{
+	public enum Axis
+	{
+		None,
+		X,
+		Y,
+		Z,
+		NegX,
+		NegY,
+		NegZ
+	}
+}

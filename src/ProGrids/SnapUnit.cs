@@ -1,0 +1,13 @@
+namespace ProGrids
+{
+	public enum SnapUnit
+	{
+		Meter,
+		Centimeter,
+		Millimeter,
+		Inch,
+		Foot,
+		Yard,
+		Parsec
+	}
+}
