@@ -39,6 +39,14 @@ public sealed class Session : IDisposable
         return output.ToString().Substring(mark);
     }
 
+    // What the game printed while the action ran.
+    public string Printed(Action action)
+    {
+        int mark = output.GetStringBuilder().Length;
+        action();
+        return output.ToString().Substring(mark);
+    }
+
     public string Show()
     {
         return Do("show");
