@@ -17,9 +17,13 @@ public class GameTests
         Assert.Null(GameObject.Find("Gun 2"));
         s.Do("wait 1");
         Assert.False(Session.Get<NavMeshAgent>("Player").hasPath);
+        Assert.True(GameUIManager.instance.AimTutorialActive);
         s.Do("click Next");
         Assert.Contains("text Shoot Text: HOLD SHOOT TO FIRE", s.Show());
+        Assert.False(GameUIManager.instance.AimTutorialActive);
+        Assert.True(GameUIManager.instance.ShootTutorialActive);
         s.Do("click Got It");
+        Assert.False(GameUIManager.instance.TutorialActive);
         Assert.Equal(1, PlayerPrefs.GetInt("tutorial"));
         Assert.True(Session.Get<NavMeshAgent>("Player").hasPath);
 
@@ -90,7 +94,7 @@ public class GameTests
         Assert.True(Session.Target(1).GetComponent<TargetScript>().IsDead);
         Assert.Contains("text Headshot Medal: HEADSHOT", s.Show());
         Assert.Equal(1, GunScript.instance.TotalHeadshot);
-        Rigidbody head = Session.Target(1).transform.Find("Head 2").GetComponent<Rigidbody>();
+        Rigidbody head = Session.Get<Rigidbody>("Head 2");
         Assert.False(head.isKinematic);
         Assert.True(head.velocity.magnitude > 0f);
     }

@@ -14,8 +14,9 @@ public class HelperTests
         s.Do("wait 3");
         FloatingTextController.Initialize();
         FloatingTextController.CreateFloatingText("+5", new Vector3(0, 1.6f, 30));
-        Transform popup = Session.Get<Transform>("Canvas").Find("PopupTextParent");
-        Assert.Equal("+5", popup.GetComponentInChildren<TextMeshProUGUI>().text);
+        Transform popup = Session.Get<Transform>("PopupTextParent");
+        Assert.Same(Session.Get<Transform>("Canvas"), popup.parent);
+        Assert.Equal("+5", Session.Get<TextMeshProUGUI>("Popup Text").text);
         Assert.Equal(960f, popup.position.x, 0);
         Assert.Equal(540f, popup.position.y, 0);
         s.Do("wait 1.1");

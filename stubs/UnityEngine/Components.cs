@@ -124,8 +124,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        const float Width = 1920f, Height = 1080f;
-        public float fieldOfView { get; set; } = 60f;
+        const float Width = 1920f, Height = 1080f, fieldOfView = 60f;
 
         // The active, enabled camera tagged MainCamera.
         public static Camera main
@@ -133,7 +132,7 @@ namespace UnityEngine
             get
             {
                 foreach (Camera camera in Host.LiveComponents<Camera>())
-                    if (camera.enabled && camera.CompareTag("MainCamera"))
+                    if (camera.enabled && camera.tag == "MainCamera")
                         return camera;
                 return null;
             }

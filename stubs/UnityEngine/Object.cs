@@ -236,11 +236,6 @@ namespace UnityEngine
             return list;
         }
 
-        public bool CompareTag(string value)
-        {
-            return tag == value;
-        }
-
         public T AddComponent<T>() where T : Component, new()
         {
             var component = new T { gameObject = this };
@@ -256,12 +251,6 @@ namespace UnityEngine
                 if (component is T found && !component.destroyed)
                     return found;
             return default(T);
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -292,10 +281,9 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 
-        public T GetComponentInParent<T>()
+        internal T GetComponentInParent<T>()
         {
             for (Transform t = transform; t != null; t = t.parent)
             {
@@ -305,8 +293,6 @@ namespace UnityEngine
             }
             return default(T);
         }
-
-        public bool CompareTag(string value) { return gameObject.CompareTag(value); }
 
         // Engine components that keep reference-typed state give the copy its own.
         internal virtual void OnCopied()

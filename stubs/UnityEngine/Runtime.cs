@@ -90,12 +90,6 @@ namespace UnityEngine
         }
 
         public static void SetString(string key, string value) { Set(key, value); }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            File.WriteAllText(FilePath, "{}");
-        }
     }
 
     public static class JsonUtility

@@ -75,18 +75,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        public Transform Find(string path)
-        {
-            Transform current = this;
-            foreach (string part in path.Split('/'))
-            {
-                current = current.children.Find(child => child.name == part);
-                if (current == null)
-                    return null;
-            }
-            return current;
-        }
-
         public IEnumerator GetEnumerator()
         {
             return new List<Transform>(children).GetEnumerator();

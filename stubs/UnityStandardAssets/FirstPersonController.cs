@@ -20,7 +20,7 @@ namespace UnityStandardAssets.Characters.FirstPerson
 
         Transform View
         {
-            get { return GetComponentInChildren<Camera>().transform; }
+            get { return GetComponentsInChildren<Camera>()[0].transform; }
         }
 
         public void CanLook(bool state)
