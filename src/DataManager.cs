@@ -183,8 +183,6 @@ public class DataManager : MonoBehaviour
 	{
 		if (kind == 1)
 			ConsoliAds.Instance.ShowBanner(scene);
-		else
-			ShowAd(scene);
 	}
 
 	/// <summary>

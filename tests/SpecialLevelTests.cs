@@ -123,6 +123,7 @@ public class SpecialLevelTests
         for (int i = 0; i < 12; i++)
             printed += s.Shoot("Boss Head");
         Assert.Contains("boss health = 10\n", printed);
+        Assert.Contains("boss shoting.", printed);
         Assert.True(BossController.instance.IsDead);
         Assert.Contains("Analytics: level_complete level_index=13", s.Do("wait 2.1"));
     }

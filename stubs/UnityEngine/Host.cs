@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine.AI;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
