@@ -65,7 +65,7 @@ static class GameScene
             trigger.noOfTargets = targetsReleased;
             trigger.isActive = inactive;
             goals.Add(stop.transform);
-            looks.Add(Make("Look " + n, root, At(0, 1.6f, z + 10)).transform);
+            looks.Add(Make("Look " + n, root, At(1, 1.6f, z + 10)).transform);
             return trigger;
         }
 

@@ -48,6 +48,7 @@ public class GameTests
 
         Assert.Contains("player collided", s.Do("wait 1.9"));
         Assert.Equal(10f, player.transform.position.z, 2);
+        Assert.True(player.transform.forward.x > 0.05f);
         Assert.False(Session.Get<Animator>("Gun 1").GetBool("isRunning"));
         Assert.True(Session.Target(0).activeSelf && Session.Target(1).activeSelf);
         Assert.False(Session.Target(2).activeSelf);

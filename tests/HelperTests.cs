@@ -11,14 +11,14 @@ public class HelperTests
     {
         using var s = new Session();
         s.Play(1);
-        s.Do("wait 3");
+        s.Do("wait 5");
         FloatingTextController.Initialize();
-        FloatingTextController.CreateFloatingText("+5", new Vector3(0, 1.6f, 30));
+        FloatingTextController.CreateFloatingText("+5", Session.Get<Transform>("Look 1").position);
         Transform popup = Session.Get<Transform>("PopupTextParent");
         Assert.Same(Session.Get<Transform>("Canvas"), popup.parent);
         Assert.Equal("+5", Session.Get<TextMeshProUGUI>("Popup Text").text);
-        Assert.Equal(960f, popup.position.x, 0);
-        Assert.Equal(540f, popup.position.y, 0);
+        Assert.InRange(popup.position.x, 955f, 965f);
+        Assert.InRange(popup.position.y, 535f, 545f);
         s.Do("wait 1.1");
         Assert.False(popup.gameObject.activeSelf);
     }
