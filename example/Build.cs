@@ -63,6 +63,16 @@ static class Build
         return panel;
     }
 
+    // The loading screen: its random text, its throbber and four pictures.
+    public static GameObject LoadingPanel(GameObject canvas, out TextMeshProUGUI text, out Image throbber, out GameObject[] images)
+    {
+        GameObject loading = Panel("Loading Panel", canvas);
+        text = Text("Loading Text", loading);
+        throbber = Image("Loading Fill", loading, 0f);
+        images = Range(4, i => Make("Loading Image " + (i + 1), loading, default(Vector3), false));
+        return loading;
+    }
+
     public static AudioClip Clip(string name, float length = 0.5f)
     {
         return new AudioClip(name, length);

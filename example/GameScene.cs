@@ -357,11 +357,7 @@ static class GameScene
         Set(ui, "level_fail_sprite", new[] { Sprite("civilian shot"), Sprite("player dead") });
         ui.level_failed_panel = failed;
 
-        GameObject loading = Panel("Loading Panel", canvas);
-        ui.loading_panel = loading;
-        ui.loading_random_text = Text("Loading Text", loading);
-        ui.loading_throbber = Image("Loading Fill", loading, 0f);
-        ui.loadingImages = Range(4, i => Make("Loading Image " + (i + 1), loading, default(Vector3), false));
+        ui.loading_panel = LoadingPanel(canvas, out ui.loading_random_text, out ui.loading_throbber, out ui.loadingImages);
         return ui;
     }
 }

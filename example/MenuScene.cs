@@ -124,10 +124,6 @@ static class MenuScene
         Button("OK", noCoins, ui.HideNoCoinsPanel);
         ui.no_coins_panel = noCoins;
 
-        GameObject loading = Panel("Loading Panel", canvas);
-        ui.loading_panel = loading;
-        ui.loading_random_text = Text("Loading Text", loading);
-        ui.loading_throbber = Image("Loading Fill", loading, 0f);
-        ui.loadingImages = Range(4, i => Make("Loading Image " + (i + 1), loading, default(Vector3), false));
+        ui.loading_panel = LoadingPanel(canvas, out ui.loading_random_text, out ui.loading_throbber, out ui.loadingImages);
     }
 }

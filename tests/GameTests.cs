@@ -97,7 +97,7 @@ public class GameTests
         Assert.Equal(1, GunScript.instance.TotalHeadshot);
         Rigidbody head = Session.Get<Rigidbody>("Head 2");
         Assert.False(head.isKinematic);
-        Assert.True(head.velocity.magnitude > 0f);
+        Assert.True(head.velocity.sqrMagnitude > 0f);
     }
 
     [Fact]

@@ -6,7 +6,7 @@ public class SpecialLevelTests
     static bool Heard(Session s, AudioSource source, float seconds)
     {
         bool heard = false;
-        for (float t = 0; t < seconds; t += Host.FrameTime)
+        for (float t = 0; t < seconds; t += 0.02f)
         {
             s.Do("wait 0.02");
             heard |= source.isPlaying;

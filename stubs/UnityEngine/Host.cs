@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        public const float FrameTime = 0.02f;
+        internal const float FrameTime = 0.02f;
 
         // The build settings' scene list: index i builds scene i.
         public static readonly List<Action> Scenes = new List<Action>();
@@ -119,16 +119,8 @@ namespace UnityEngine
             foreach (var call in invokes.Where(call => call.due <= Time.time).ToList())
             {
                 invokes.Remove(call);
-                if (call.owner.destroyed)
-                    continue;
-                try
-                {
-                    call.method.Invoke(call.owner, null);
-                }
-                catch (TargetInvocationException e)
-                {
-                    Log(e.InnerException);
-                }
+                if (!call.owner.destroyed)
+                    call.owner.Call(call.method);
             }
             if (Time.deltaTime > 0f)
                 PhysicsStep(Time.deltaTime);

@@ -69,31 +69,31 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return Copy(original, Vector3.zero, Quaternion.identity, false);
+            return Copy(original, null, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return Copy(original, position, rotation, true);
+            return Copy(original, position, rotation);
         }
 
-        // A deep copy of the object's tree: references into the copied tree point at the copies.
-        static T Copy<T>(T original, Vector3 position, Quaternion rotation, bool place) where T : Object
+        // A deep copy of the object's tree, placed before it wakes: references into the copied tree
+        // point at the copies.
+        static T Copy<T>(T original, Vector3? position, Quaternion rotation) where T : Object
         {
             GameObject source = original as GameObject ?? (original as Component).gameObject;
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             var copies = new List<GameObject>();
             Host.holdWake++;
-            GameObject copy;
             try
             {
-                copy = CopyTree(source, map, copies);
+                GameObject copy = CopyTree(source, map, copies);
                 foreach (object made in map.Values.ToList())
                     if (made is Component component && !(made is Transform))
                         Remap(component, component.GetType(), map);
-                if (place)
+                if (position.HasValue)
                 {
-                    copy.transform.position = position;
+                    copy.transform.position = position.Value;
                     copy.transform.rotation = rotation;
                 }
             }
@@ -185,10 +185,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
@@ -253,11 +249,11 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             var list = new List<T>();
             foreach (GameObject go in Tree())
-                if (includeInactive || go.activeInHierarchy || go == this)
+                if (go.activeInHierarchy || go == this)
                     list.AddRange(go.components.OfType<T>());
             return list.ToArray();
         }
@@ -281,7 +277,7 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(); }
 
         internal T GetComponentInParent<T>()
         {
@@ -359,8 +355,12 @@ namespace UnityEngine
         internal void Send(string message, params object[] args)
         {
             MethodInfo method = Host.Method(GetType(), message, args.Length);
-            if (method == null)
-                return;
+            if (method != null)
+                Call(method, args);
+        }
+
+        internal void Call(MethodInfo method, params object[] args)
+        {
             try
             {
                 method.Invoke(this, args);

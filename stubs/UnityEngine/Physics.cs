@@ -115,9 +115,9 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Collider collider { get; internal set; }
+        internal Collider collider { get; set; }
         public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
+        internal float distance { get; set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
         public Rigidbody rigidbody { get { return collider == null ? null : collider.GetComponentInParent<Rigidbody>(); } }
     }

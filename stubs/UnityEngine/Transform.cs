@@ -20,7 +20,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
+        internal Transform root
         {
             get { return parentTransform == null ? this : parentTransform.root; }
         }
