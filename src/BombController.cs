@@ -5,7 +5,7 @@ public class BombController : MonoBehaviour
     [SerializeField]
     private AudioClip bombTicking;
     /// <summary>
-    /// Static, so the count is shared by all bombs and carries over across scene loads.
+    /// Static, so the count is shared by all bombs; each bomb's Start sets it back for a new play.
     /// </summary>
     private static int bombCount = 3;
     [SerializeField]
@@ -19,6 +19,7 @@ public class BombController : MonoBehaviour
     {
         audioSrc = GetComponent<AudioSource>();
         levelManager = LevelManager.instance;
+        bombCount = 3;
         // Starts a self-repeating one-second tick that runs until the object is destroyed.
         Invoke("BombTickingSound", 1f);
     }
@@ -29,9 +30,9 @@ public class BombController : MonoBehaviour
 
         if (bombPower <= 0)
         {
-            // Only an exact drop to zero counts as defused; overshooting below zero still destroys
-            // the bomb without decrementing the count.
-            if (bombPower == 0)
+            // The shot that takes the power to zero or below defuses the bomb; a later shot at the
+            // dying bomb counts no more.
+            if (bombPower + damage > 0)
             {
                 levelManager.BombDiffused();
                 bombCount--;

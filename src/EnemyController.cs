@@ -363,9 +363,11 @@ public class EnemyController : MonoBehaviour
 
 		isHit = false;
 
-		if (navAgent != null && currentDestination < goal.Length)
+		// UpdateDestination has already moved currentDestination past the goal being run to; a
+		// dead enemy's agent is off.
+		if (navAgent != null && !isDead && currentDestination < goal.Length)
 		{
-			navAgent.SetDestination (goal [currentDestination].position);
+			navAgent.SetDestination (goal [(currentDestination + goal.Length - 1) % goal.Length].position);
 		}
 	}
 

@@ -140,6 +140,10 @@ public class GunScript : MonoBehaviour {
     }
 
     void FixedUpdate() {
+        // A completed level takes no more shots.
+        if(LevelManager.instance.CurrentLevelStatus == LevelStatus.Complete)
+            return;
+
         // delayInFire holds the next allowed shot time. Example: fireRate 15 gives one shot every
         // 0.0667s, limited further by the FixedUpdate step.
         if(isShooting && Time.time >= delayInFire) {
@@ -254,9 +258,11 @@ public class GunScript : MonoBehaviour {
                     return;
                 
                 if(shooting_hit.transform.tag.Equals(bossString)) {
-                    // Unlike the other branches this call is not wrapped, so an exception here
-                    // skips the damage.
-                    gameUIManager.CreateFloatingText("+" + damage + " Damage", hit.transform.position);
+                    try {
+                        gameUIManager.CreateFloatingText("+" + damage + " Damage", hit.transform.position);
+                    }
+                    catch(Exception) {
+                    }
                     boss.EnemyHurt(damage);
                 }
                 else if(shooting_hit.transform.tag.Equals(bossHeadString)) {

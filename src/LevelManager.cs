@@ -177,6 +177,7 @@ public class LevelManager : MonoBehaviour {
         // gameManager.PlayerDead is called twice around the status change.
         gameManager.PlayerDead();
         currentLevelStatus = LevelStatus.Failed;
+        stop = true;
         gameManager.PlayerDead();
         StartCoroutine(PlayerDeadRoutine());
     }
@@ -196,7 +197,8 @@ public class LevelManager : MonoBehaviour {
 
         activeTargets--;
         print("active targets = " + activeTargets);
-        if(activeTargets == 0) {
+        // The last kill of the level sends the player on no more: Complete stays.
+        if(activeTargets == 0 && currentLevelStatus != LevelStatus.Complete) {
             print("wave clear");
             delayInClear = Time.time + 1f / clearRate;
             clearTheLevel = true;
@@ -208,6 +210,7 @@ public class LevelManager : MonoBehaviour {
         // The level is won only when exactly the third bomb is defused, and must happen before the
         // timer runs out.
         if(numberOfBombs == 0) {
+            stop = true;
             audioSrc.clip = victory;
             audioSrc.Play();
             currentLevelStatus = LevelStatus.Complete;

@@ -139,6 +139,7 @@ public class SelectionUIManager : MonoBehaviour
     public void OnOtherChapters(int index)
     {
         levelSelected = -1;
+        CancelInvoke("ChangeLevelText");
         for (int i = 0; i < otherChapterImage.Length; i++)
         {
             if (i != index)
@@ -148,8 +149,8 @@ public class SelectionUIManager : MonoBehaviour
         playbtn.SetActive(false);
         mission_objective_text.GetComponent<Animator>().SetTrigger("slide_out");
 
-        // Fewer than 12 unlocked levels means the bank chapter is unfinished.
-        if (dataManager.UnlockedLevels < 12)
+        // Fewer than 13 completed levels means the bank chapter is unfinished.
+        if (dataManager.UnlockedLevels < 13)
         {
             mission_title_text.text = "LOCKED MISSION";
             txt = "COMPLETE BANK ROBBERY MISSION";
@@ -182,6 +183,7 @@ public class SelectionUIManager : MonoBehaviour
     public void OnBankChapterClicked()
     {
         levelSelected = -1;
+        CancelInvoke("ChangeLevelText");
         if (mission_title_text.text != "BANK ROBBERY")
         {
             mission_title_text.text = "BANK ROBBERY";
@@ -424,7 +426,9 @@ public class SelectionUIManager : MonoBehaviour
         objective_text[2].text = "Maintain at least " + objectives[levelSelected, 1] + "% Health.";
 
         // Special levels hide child icons 2 and 3 of the panel's second child and show their own
-        // icon at child 4, 5 or 6.
+        // icon at child 4, 5 or 6; the others show 2 and 3 again and hide 4 to 6.
+        for (int icon = 2; icon < 7; icon++)
+            level_objective_panel.transform.GetChild(1).transform.GetChild(icon).gameObject.SetActive(icon < 4);
         if (levelSelected == 3)
         {
             objective_text[0].text = "Shoot all bombs before they explode.";
@@ -463,6 +467,7 @@ public class SelectionUIManager : MonoBehaviour
     {
 
         dataManager.ClickSound();
+        mission_number[levelSelected].SetActive(false);
         StartCoroutine(FadeOut(level_objective_panel));
     }
 

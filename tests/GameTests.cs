@@ -172,6 +172,7 @@ public class GameTests
         Assert.Equal(at, agent.transform.position);
         s.Do("wait 0.5");
         Assert.NotEqual(at, agent.transform.position);
+        Assert.Equal(Session.Get<Transform>("Enemy 1 Point 2").position, agent.destination);
     }
 
     [Fact]
@@ -246,7 +247,9 @@ public class GameTests
         s.Shoot("Head 1", "Head 2");
         s.Do("wait 7");
         s.Shoot("Head 3", "Head 4");
-        string printed = s.Do("wait 2.1");
+        string printed = s.Do("hold Shoot 2.1");
+        Assert.Contains("text Clip Text: 26", s.Show());
+        Assert.Equal(LevelStatus.Complete, LevelManager.instance.CurrentLevelStatus);
         Assert.Equal("victory", Session.Get<AudioSource>("Level Manager").clip.name);
         Assert.Contains("Analytics: level_complete level_index=1", printed);
         Assert.Contains("ConsoliAds: banner for scene 2", printed);

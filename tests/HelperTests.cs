@@ -51,6 +51,7 @@ public class HelperTests
         Assert.Equal(v, pg_Enum.AxisMask(v, Axis.None));
         Assert.Equal(.01f, pg_Enum.SnapUnitValue(SnapUnit.Centimeter));
         Assert.Equal(5f, pg_Enum.SnapUnitValue(SnapUnit.Parsec));
+        Assert.Equal(.9144f, pg_Enum.SnapUnitValue(SnapUnit.Yard));
         Assert.Equal(9f, v.Sum());
 
         Camera camera = new GameObject("Camera").AddComponent<Camera>();

@@ -39,7 +39,8 @@ public class MenuTests
     public void OtherChaptersAreLockedAndTheBankChapterTogglesTheLevelList()
     {
         using var s = new Session();
-        s.Do("click Chapter 2", "wait 1");
+        s.Do("click Level 1", "click Chapter 2", "wait 1");
+        Assert.Null(GameObject.Find("Play"));
         string shown = s.Show();
         Assert.Contains("text Mission Title: LOCKED MISSION", shown);
         Assert.Contains("text Mission Text: COMPLETE BANK ROBBERY MISSION", shown);
@@ -50,7 +51,7 @@ public class MenuTests
         s.Do("click Bank Chapter", "wait 1");
         Assert.Null(GameObject.Find("Level List"));
 
-        s.Unlock(12);
+        s.Unlock(13);
         s.Do("click Chapter 3", "wait 1");
         Assert.Contains("text Mission Text: COMING SOON ..", s.Show());
     }

@@ -37,16 +37,18 @@ public class SpecialLevelTests
     }
 
     [Fact]
-    public void OnlyABombShotDownToExactlyZeroIsDefused()
+    public void ABombShotBelowZeroIsDefusedOnce()
     {
         using var s = new Session();
         s.Unlock(3);
         s.Play(4);
-        s.Do("wait 2", "scroll -1", "aim Bomb 1", "hold Shoot 0.9", "aim Bomb 2", "hold Shoot 0.9");
+        s.Do("wait 2", "scroll -1", "aim Bomb 1", "hold Shoot 0.9");
+        Assert.Contains("text Bomb Count Text: 2", s.Show());
+        s.Do("aim Bomb 2", "hold Shoot 0.9");
+        Assert.NotEqual(LevelStatus.Complete, LevelManager.instance.CurrentLevelStatus);
         s.Do("click Reload", "wait 2.1", "aim Bomb 3", "hold Shoot 0.9", "wait 3");
         Assert.Null(GameObject.Find("Bomb 3"));
-        Assert.NotEqual(LevelStatus.Complete, LevelManager.instance.CurrentLevelStatus);
-        Assert.DoesNotContain("Level Complete Panel", s.Show());
+        Assert.Contains("Level Complete Panel", s.Show());
     }
 
     [Fact]

@@ -288,6 +288,11 @@ namespace UnityEngine
             invokes.Add((Time.time + delay, owner, method));
         }
 
+        internal static void CancelInvoke(MonoBehaviour owner, string name)
+        {
+            invokes.RemoveAll(call => call.owner == owner && call.method.Name == name);
+        }
+
         internal static MethodInfo Method(Type type, string name, int parameters)
         {
             var key = (type, name, parameters);

@@ -347,6 +347,11 @@ namespace UnityEngine
             Host.AddInvoke(this, Host.Method(GetType(), methodName, 0), time);
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            Host.CancelInvoke(this, methodName);
+        }
+
         public static void print(object message)
         {
             Console.WriteLine(message);
