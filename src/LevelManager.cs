@@ -197,7 +197,7 @@ public class LevelManager : MonoBehaviour {
 
         activeTargets--;
         print("active targets = " + activeTargets);
-        // The last kill of the level sends the player on no more: Complete stays.
+        // No wave clear follows the level's last kill, so the status stays Complete.
         if(activeTargets == 0 && currentLevelStatus != LevelStatus.Complete) {
             print("wave clear");
             delayInClear = Time.time + 1f / clearRate;
