@@ -37,7 +37,7 @@ public class BossController : MonoBehaviour
     private AudioSource audioSrc;
     private PlayerHealth playerHealth;
     private GameObject player;
-    private UnityEngine.Animator playerAnim;
+    private Animator playerAnim;
     private EnemyBone[] joints;
     private int currentDestination;
     private int currentAmmo;

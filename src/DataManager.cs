@@ -221,11 +221,6 @@ public class DataManager : MonoBehaviour
 		return playerData.gunUnlockStatus[index];
 	}
 
-	public int GetLevelStars(int index)
-	{
-		return playerData.levelDetail[index].star;
-	}
-
 	public LevelDetail GetLevelDetail(int index)
 	{
 		return playerData.levelDetail[index];

@@ -308,7 +308,7 @@ public class EnemyController : MonoBehaviour
 	private void FacePlayer()
 	{
 		//looks at player when reaches current goal
-		Vector3 direction = (player.transform.position);
+		Vector3 direction = player.transform.position;
 		direction.y = transform.position.y;
 		transform.LookAt (direction);
 	}

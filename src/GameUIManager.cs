@@ -252,7 +252,7 @@ public class GameUIManager : MonoBehaviour {
         ClickSound();
         StartCoroutine(FadeIn(pause_panel, true));
         // Volume is put back in Resume, Restart and Awake.
-        AudioListener.volume = 0; ;
+        AudioListener.volume = 0;
     }
 
     public void Resume() {
@@ -426,8 +426,7 @@ public class GameUIManager : MonoBehaviour {
         txt_health_percentage.text = current_health + "%";
         // Example: 73.456 health gives a fill of 0.73.
         float fill = current_health/100;
-        float m = (float)Math.Round(fill, 2);
-        health_bar.fillAmount = m;
+        health_bar.fillAmount = (float)Math.Round(fill, 2);
     }
 
     private void DeactivatePlayerHurt() {

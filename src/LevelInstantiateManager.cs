@@ -9,7 +9,7 @@ public class LevelInstantiateManager : MonoBehaviour {
         int levelIndex = DataManager.instance.CurrentLevel;
         // CurrentLevel must be a valid index into levels; the prefab keeps its own stored
         // position.
-        GameObject level= Instantiate(levels[levelIndex], levels[levelIndex].transform.position, Quaternion.identity);
+        Instantiate(levels[levelIndex], levels[levelIndex].transform.position, Quaternion.identity);
 	}
 
 }

@@ -81,7 +81,7 @@ public class SelectionUIManager : MonoBehaviour
     DataManager dataManager;
     int totalCoins,selected_character;
 
-    Animator level_holder_animator            ;
+    Animator level_holder_animator;
     string txt = string.Empty;
 
     string missionTxt = string.Empty;
@@ -500,8 +500,6 @@ public class SelectionUIManager : MonoBehaviour
         coinsText.text = totalCoins.ToString();
 
 
-        int set = dataManager.SelectedWeapon;
-
         ManageLevels();
     }
 
@@ -521,8 +519,6 @@ public class SelectionUIManager : MonoBehaviour
             heroUpdate = true;
             character_update_panel.SetActive(true);
         }
-
-        int stars = 0;
 
         GameObject starText;
         for (int i = 0; i < (completedLevel + 1); i++)
@@ -551,8 +547,6 @@ public class SelectionUIManager : MonoBehaviour
 
             if (i < 13)
             {
-                stars = dataManager.GetLevelStars(i);
-
                 // The star label sits three children deep under the level button.
                 starText = levels[i].transform.GetChild(0).transform.GetChild(0).transform.GetChild(0).gameObject;
                 starText.GetComponent<TextMeshProUGUI>().text = dataManager.GetLevelDetail(i).star.ToString() + "/3";

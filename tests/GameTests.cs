@@ -261,7 +261,7 @@ public class GameTests
         Assert.Contains("fill Stars Fill: 0\n", shown);
         DataManager data = DataManager.instance;
         Assert.Equal(160, data.TotalCoins);
-        Assert.Equal(3, data.GetLevelStars(0));
+        Assert.Equal(3, data.GetLevelDetail(0).star);
         Assert.Equal(4, data.GetLevelDetail(0).headshot);
         Assert.Equal(1, data.UnlockedLevels);
         Assert.Equal(0.04f, data.ObjectivesCompletion()[0]);
@@ -282,7 +282,7 @@ public class GameTests
         string shown = s.Show();
         Assert.Contains("text Coins Text: 140", shown);
         Assert.Contains("fill Stars Fill: 0.45", shown);
-        Assert.Equal(2, DataManager.instance.GetLevelStars(0));
+        Assert.Equal(2, DataManager.instance.GetLevelDetail(0).star);
     }
 
     [Fact]

@@ -181,7 +181,7 @@ public class MenuTests
         data = DataManager.instance;
         Assert.Equal(1, data.UnlockedLevels);
         Assert.Equal(150, data.TotalCoins);
-        Assert.Equal(2, data.GetLevelStars(0));
+        Assert.Equal(2, data.GetLevelDetail(0).star);
         Assert.Equal(80, data.GetLevelDetail(0).health);
         Assert.Equal(1, data.GetLevelDetail(0).headshot);
         Assert.Equal(new[] { 1f, 1f, 5f / 39 }, data.ObjectivesCompletion());
