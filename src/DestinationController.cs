@@ -69,7 +69,7 @@ public class DestinationController : MonoBehaviour
 
 		// Setting WaveClear here means this branch runs once per cleared area rather than every
 		// frame.
-		if (levelManager.CurrentLevelStatus == LevelStatus.Clear && levelManager.CurrentLevelStatus != LevelStatus.Complete)
+		if (levelManager.CurrentLevelStatus == LevelStatus.Clear)
 		{
 			levelManager.CurrentLevelStatus = LevelStatus.WaveClear;
 			UpdateDestination ();

@@ -230,7 +230,7 @@ public class GameUIManager : MonoBehaviour {
             }
             else {
                 crosshair[0].enabled = true;
-                crosshair[0].transform.localScale = new Vector3(1, 1, 1);
+                crosshair[0].transform.localScale = Vector3.one;
                 crosshair[1].enabled = false;
             }
         }
