@@ -172,7 +172,7 @@ public class BossController : MonoBehaviour
         StartCoroutine(EnemyHit());
     }
 
-    public void PlayerDead()
+    public void EnemyDead()
     {
         audioSrc.PlayOneShot(deathSound);
         isDead = true;

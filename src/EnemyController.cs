@@ -203,7 +203,7 @@ public class EnemyController : MonoBehaviour
 		StartCoroutine (EnemyHit ());
 	}
 
-	public void PlayerDead()
+	public void EnemyDead()
 	{
 		audioSrc.PlayOneShot (deathSound);
 

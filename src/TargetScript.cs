@@ -97,6 +97,6 @@ public class TargetScript : MonoBehaviour {
         dead = true;
         SetCollidersEnable(true);
         SetRigidbodiesKinematic(false);
-        enemyController.PlayerDead();
+        enemyController.EnemyDead();
     }  
 }
